@@ -1,0 +1,6 @@
+namespace Coruja.Model
+{
+    public class EnderecoTipoModel
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Utility.Sound
+{
+    public enum TypeSound
+    {
+        Normal,
+        Value2
+    }
+}
