@@ -488,7 +488,7 @@ namespace Coletor.MV
                 }));
                 var pctL = new Coletor.LocalData.PacoteLocal();
                 // The lookup uses Pacote.Codigo as both the code and the invoice number.
-                var response1 = pctL.GetPacote(new PacoteLocalModel() { Codigo = this.Pacote.Codigo, NFSaida = this.Pacote.Codigo, Usuario = this.UsuarioLogado.Cnpj });
+                var response1 = pctL.GetPacote(new PacoteLocalModel() { Codigo = this.Pacote.Codigo, NFSaida = this.Pacote.Codigo, Usuario = this.UsuarioLogado.Login });
                 var respEndConfig = pctL.GetEnderecoConfig();
                 if (respEndConfig.Result != null)
                 {
@@ -1719,6 +1719,7 @@ namespace Coletor.MV
                 TamanhoDesc = i.Tamanho,
                 CodigoBarra = i.CodigoBarra,
                 Preco = i.Preco,
+                Endereco = i.Endereco,
                 ItemImpressao = i.ItemImpressao 
             });
         }
