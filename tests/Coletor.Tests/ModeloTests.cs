@@ -1,4 +1,5 @@
 using System.Linq;
+using Coruja.Enum;
 using Coruja.Model;
 using Utility.Extensions;
 using Xunit;
@@ -28,6 +29,15 @@ namespace Coletor.Tests
         public void CodigoDeBarraValidadoPorDigitoEPrefixo(string codigo, bool valido)
         {
             Assert.Equal(valido, TextExtension.ValidacaoCompleta(codigo));
+        }
+
+        [Fact]
+        public void ConfiguracaoDaConferenciaLidaDoXmlAoLadoDoPrograma()
+        {
+            var padrao = new ConferenciaConfigModel();
+
+            Assert.Equal(TipoEmbalagemEnum.BipaUm, XmlExtensions.AbrirXml(padrao, XmlExtensions.GetXmlConferenciaConfig()).TipoEmbalagem);
+            Assert.Same(padrao, XmlExtensions.AbrirXml(padrao, "inexistente.xml"));
         }
 
         [Fact]

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Coletor
+{
+    public partial class App : Application
+    {
+    }
+}
