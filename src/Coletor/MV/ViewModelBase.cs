@@ -33,10 +33,6 @@ namespace Coletor.MV
             {
                 return !_executing;
             }
-            set
-            {
-                this.Executing = !value;
-            }
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace Coletor.View
 
         private async void txtCodigo_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key != Key.Enter || viewModel.Executing)
+            if (e.Key != Key.Enter)
             {
                 return;
             }
