@@ -398,7 +398,7 @@ namespace Coletor.MV
         {
             get
             {
-                return NotSelected || Executing;
+                return NotSelected || NotExecuting;
             }
         }
         public void ChangeNotSelectedOrNotExecuting()
@@ -1601,10 +1601,11 @@ namespace Coletor.MV
                             vigm.viewModel.Tipo = EnderecoConfig.TipoId;
                             vigm.alterDisplayMember();
                             bool? result = vigm.ShowDialog();
-                            // The chosen product's slot is cleared on every matching item first,
-                            // and then that same slot is handed to the product being scanned.
+                            // The chosen product's slot is taken first, then cleared on every
+                            // matching item, and handed to the product being scanned.
                             if (vigm.viewModel.Cleaned && vigm.viewModel.ProdutoModelSelected != null)
                             {
+                                retorno = vigm.viewModel.ProdutoModelSelected.Endereco;
                                 if (vigm.viewModel.Tipo == 1)
                                 {
                                     foreach (ProdutoModel produtoModel in Itens.Where(c => c.Codigo == vigm.viewModel.ProdutoModelSelected.Codigo))
@@ -1621,7 +1622,6 @@ namespace Coletor.MV
                                         i.Endereco = null;
                                     }
                                 }
-                                retorno = vigm.viewModel.ProdutoModelSelected.Endereco;
                             }
                             else
                             {
