@@ -512,7 +512,7 @@ namespace Coletor.MV
                         this.Pacote.TabelaPrecoCodigo = pct.TabelaPreco;
                         this.Pacote.TabelaPreco = pct.TabelaPrecoDesc;
                         this.Pacote.Transportadora = pct.Transportadora;
-                        dispatcher.Invoke((Action)(() =>
+                        dispatcher.Invoke(() =>
                         {
                             this.Itens.Clear();
                             foreach (PacoteItemLocalModel lItem in respLI.Result)
@@ -541,9 +541,8 @@ namespace Coletor.MV
                                 this.Itens.Add(item);
                             }
                             this.AtualizarTotaisBipados();
-                            var io = this.ItensBipado;
                             this.AtualizarCaixaItens();
-                        }));
+                        });
                     }
                 }
                 else
@@ -567,7 +566,7 @@ namespace Coletor.MV
                         this.Pacote = resp.Result;
                         var respItens = client.GetItensPedidoRomaneio(this.Pacote);
                         this.Pacote.Tipo = 0;
-                        dispatcher.Invoke((Action)(() =>
+                        dispatcher.Invoke(() =>
                         {
                             this.Itens.Clear();
                             if (respItens.Result != null)
@@ -579,7 +578,7 @@ namespace Coletor.MV
                             }
                             this.IsSelected = true;
                             this.Status = CaixaStatusEnum.ConferirCaixa;
-                        }));
+                        });
                         if (respItens.HasErrors())
                         {
                             response.Exceptions.AddRange(respItens.Exceptions);
@@ -637,10 +636,10 @@ namespace Coletor.MV
                                         pctItem.ItemImpressao = item.ItemImpressao;
                                         pctL.SalvarItem(pctItem);
                                     }
-                                    dispatcher.Invoke((Action)(() =>
+                                    dispatcher.Invoke(() =>
                                     {
                                         this.Pacote.IdPacoteAberto = pctResponse.Result.Id;
-                                    }));
+                                    });
                                 }
                                 if (pctResponse.HasErrors())
                                 {
@@ -702,7 +701,6 @@ namespace Coletor.MV
         /// </summary>
         public int AtualizarItens(Window window = null)
         {
-            var ListItensTemp = new List<ProdutoModel>();
             bool hasCode = false;
             bool hasBipe = false;
             var itemSelected = Itens.Where(c => c.IsSelected).FirstOrDefault();
@@ -938,7 +936,6 @@ namespace Coletor.MV
         }
         public int AtualizarItensOLD2(Window window = null)
         {
-            var ListItensTemp = new List<ProdutoModel>();
             bool hasCode = false;
             bool hasBipe = false;
             var itemSelected = Itens.Where(c => c.IsSelected).FirstOrDefault();
@@ -952,38 +949,37 @@ namespace Coletor.MV
                 var codigoBarraTemp = this.CodigoBarra.Trim();
                 foreach (ProdutoModel item in this.Itens)
                 {
-                    var item1 = item;
-                    if (item1.CodigoBarra.Trim() == codigoBarraTemp && !hasBipe)
+                    if (item.CodigoBarra.Trim() == codigoBarraTemp && !hasBipe)
                     {
                         var multiplicador = 1;
-                        if (ConfConfig.TipoEmbalagem == TipoEmbalagemEnum.BipaUm && item1.QtdeEmbalagem > 0)
+                        if (ConfConfig.TipoEmbalagem == TipoEmbalagemEnum.BipaUm && item.QtdeEmbalagem > 0)
                         {
-                            multiplicador = item1.QtdeEmbalagem;
+                            multiplicador = item.QtdeEmbalagem;
                         }
-                        item1.IsSelected = true;
-                        var QtdeValidado = item1.QtdeValidado + multiplicador;
+                        item.IsSelected = true;
+                        var QtdeValidado = item.QtdeValidado + multiplicador;
                         Beep.AssincronoBeep(TypeSound.Normal);
-                        var end = getEndereco(item1, window);
+                        var end = getEndereco(item, window);
                         if (end != null)
                         {
-                            item1.Endereco = end;
+                            item.Endereco = end;
                         }
-                        item1.QtdeValidado = QtdeValidado;
+                        item.QtdeValidado = QtdeValidado;
                         this.CodigoBarra = "";
                         hasCode = true;
                         if (this.Pacote.IdPacoteAberto > 0)
                         {
                             var pct = new PacoteLocal();
                             pct.SalvarItem(new PacoteItemLocalModel() { 
-                                Cor = item1.CorCodigo,
-                                CodigoBarra = item1.CodigoBarra,
+                                Cor = item.CorCodigo,
+                                CodigoBarra = item.CodigoBarra,
                                 NF_Saida = this.Pacote.Codigo,
-                                Caixa = item1.Caixa,
+                                Caixa = item.Caixa,
                                 PacoteId = this.Pacote.IdPacoteAberto, 
-                                Pedido = item1.Pedido, 
-                                Produto = item1.Codigo, 
-                                QtdeValidado = item1.QtdeValidado, 
-                                Tamanho = item1.TamanhoOrder,
+                                Pedido = item.Pedido, 
+                                Produto = item.Codigo, 
+                                QtdeValidado = item.QtdeValidado, 
+                                Tamanho = item.TamanhoOrder,
                                 Endereco =  end
                             });
                         }
@@ -1060,8 +1056,7 @@ namespace Coletor.MV
                 this.CodigoBarra = "";
             }
             this.AtualizarTotaisBipados();
-            int retorno = hasBipe ? 0 : hasCode ? 1 : 2;
-            return retorno;
+            return hasBipe ? 0 : hasCode ? 1 : 2;
         }
         public int AtualizarItensOLD()
         {
@@ -1076,37 +1071,36 @@ namespace Coletor.MV
                 itemSelectedErro.IsErro = false;
             foreach (ProdutoModel item in this.Itens)
             {
-                var item1 = item;
-                if (item1.CodigoBarra.Trim() == this.CodigoBarra && !hasBipe)
+                if (item.CodigoBarra.Trim() == this.CodigoBarra && !hasBipe)
                 {
                     var multiplicador = 1;
-                    if (ConfConfig.TipoEmbalagem == TipoEmbalagemEnum.BipaUm && item1.QtdeEmbalagem > 0)
+                    if (ConfConfig.TipoEmbalagem == TipoEmbalagemEnum.BipaUm && item.QtdeEmbalagem > 0)
                     {
-                        multiplicador = item1.QtdeEmbalagem;
+                        multiplicador = item.QtdeEmbalagem;
                     }
-                    item1.IsSelected = true;
-                    var QtdeValidado = item1.QtdeValidado + multiplicador;
-                    if (QtdeValidado < item1.Qtde)
+                    item.IsSelected = true;
+                    var QtdeValidado = item.QtdeValidado + multiplicador;
+                    if (QtdeValidado < item.Qtde)
                     { 
                         Beep.AssincronoBeep(TypeSound.Normal);
                     }
-                    else if (QtdeValidado == item1.Qtde)
+                    else if (QtdeValidado == item.Qtde)
                     {
                         Beep.AssincronoBeep(TypeSound.Value2);
                     }
                     else
                     {
-                        item1.IsErro = true;
+                        item.IsErro = true;
                     }
-                    if (item1.Qtde >= QtdeValidado)
+                    if (item.Qtde >= QtdeValidado)
                     {
-                        item1.QtdeValidado = QtdeValidado;
+                        item.QtdeValidado = QtdeValidado;
                         this.CodigoBarra = "";
                         hasBipe = true;
                         if (this.Pacote.IdPacoteAberto > 0)
                         {
                             var pct = new PacoteLocal();
-                            pct.SalvarItem(new PacoteItemLocalModel() { Cor = item1.CorCodigo, NF_Saida = this.Pacote.Codigo, PacoteId = this.Pacote.IdPacoteAberto, Pedido = item1.Pedido, Produto = item1.Codigo, QtdeValidado = item1.QtdeValidado, Tamanho = item1.TamanhoOrder });
+                            pct.SalvarItem(new PacoteItemLocalModel() { Cor = item.CorCodigo, NF_Saida = this.Pacote.Codigo, PacoteId = this.Pacote.IdPacoteAberto, Pedido = item.Pedido, Produto = item.Codigo, QtdeValidado = item.QtdeValidado, Tamanho = item.TamanhoOrder });
                         }
                     }
                     hasCode = true;
@@ -1120,12 +1114,10 @@ namespace Coletor.MV
             this.Itens.Clear();
             foreach (ProdutoModel item in ListItensTemp)
             {
-                var item1 = item;
-                this.Itens.Add(item1);
+                this.Itens.Add(item);
             }
             this.AtualizarTotaisBipados();
-            int retorno = hasBipe ? 0 : hasCode ? 1 : 2;
-            return retorno;
+            return hasBipe ? 0 : hasCode ? 1 : 2;
         }
         /// <summary>
         /// Recomputes the counted and expected totals across every item, along with excess and
@@ -1342,8 +1334,7 @@ namespace Coletor.MV
             atualizarProduto();
             foreach (ProdutoModel item in this.Itens)
             {
-                var item1 = item;
-                this.Pacote.Itens.Add(item1);
+                this.Pacote.Itens.Add(item);
             }
             // Counted quantities are summed after atualizarProduto has applied package
             // multipliers.
@@ -1359,10 +1350,9 @@ namespace Coletor.MV
                 {
                     foreach (ProdutoModel item in this.Itens.Where(c => c.Caixa.Trim() == caixa.Codigo.Trim()))
                     {
-                        var item1 = item;
-                        item1.IsChecked = caixa.Checked;
-                        item1.IsConferido = caixa.Bipado;
-                        item1.IsViolado = caixa.Violado;
+                        item.IsChecked = caixa.Checked;
+                        item.IsConferido = caixa.Bipado;
+                        item.IsViolado = caixa.Violado;
                     }
                 }
             }
@@ -1600,7 +1590,7 @@ namespace Coletor.MV
                             vigm.viewModel.Itens = Itens;
                             vigm.viewModel.Tipo = EnderecoConfig.TipoId;
                             vigm.alterDisplayMember();
-                            bool? result = vigm.ShowDialog();
+                            vigm.ShowDialog();
                             // The chosen product's slot is taken first, then cleared on every
                             // matching item, and handed to the product being scanned.
                             if (vigm.viewModel.Cleaned && vigm.viewModel.ProdutoModelSelected != null)
@@ -1610,16 +1600,14 @@ namespace Coletor.MV
                                 {
                                     foreach (ProdutoModel produtoModel in Itens.Where(c => c.Codigo == vigm.viewModel.ProdutoModelSelected.Codigo))
                                     {
-                                        var i = produtoModel;
-                                        i.Endereco = null;
+                                        produtoModel.Endereco = null;
                                     }
                                 }
                                 else
                                 {
                                     foreach (ProdutoModel produtoModel in Itens.Where(c => c.CodigoBarra == vigm.viewModel.ProdutoModelSelected.CodigoBarra))
                                     {
-                                        var i = produtoModel;
-                                        i.Endereco = null;
+                                        produtoModel.Endereco = null;
                                     }
                                 }
                             }
