@@ -105,8 +105,8 @@ namespace Coletor.MV
                 else if (ItensCaixa != null && ItensCaixa.Count > 0)
                 {
                     // Without server data, only items in boxes already counted are listed.
-                    List<String> lis = new List<String>(ItensCaixa.Where(c => c.Bipado).Select(c => c.Codigo.Trim()));
-                    return new ObservableCollection<ProdutoModel>((Itens.Where(c => lis.Contains(c.Caixa.Trim())).ToList()));
+                    List<String> caixasBipadas = new List<String>(ItensCaixa.Where(c => c.Bipado).Select(c => c.Codigo.Trim()));
+                    return new ObservableCollection<ProdutoModel>((Itens.Where(c => caixasBipadas.Contains(c.Caixa.Trim())).ToList()));
                 }
                 else
                     return new ObservableCollection<ProdutoModel>(Itens.ToList());
@@ -488,18 +488,18 @@ namespace Coletor.MV
                 }));
                 var pctL = new Coletor.LocalData.PacoteLocal();
                 // The lookup uses Pacote.Codigo as both the code and the invoice number.
-                var response1 = pctL.GetPacote(new PacoteLocalModel() { Codigo = this.Pacote.Codigo, NFSaida = this.Pacote.Codigo, Usuario = this.UsuarioLogado.Login });
+                var respPacote = pctL.GetPacote(new PacoteLocalModel() { Codigo = this.Pacote.Codigo, NFSaida = this.Pacote.Codigo, Usuario = this.UsuarioLogado.Login });
                 var respEndConfig = pctL.GetEnderecoConfig();
                 if (respEndConfig.Result != null)
                 {
                     this.EnderecoConfig = respEndConfig.Result;
                 }
-                if (response1.Result != null && response1.Result.Id > 0)
+                if (respPacote.Result != null && respPacote.Result.Id > 0)
                 {
-                    var respLI = pctL.GetPacoteAbertoItens(new PacoteItemLocalModel() { PacoteId = response1.Result.Id, NF_Saida = response1.Result.NFSaida });
+                    var respLI = pctL.GetPacoteAbertoItens(new PacoteItemLocalModel() { PacoteId = respPacote.Result.Id, NF_Saida = respPacote.Result.NFSaida });
                     if (respLI.Result != null && respLI.Result.Count > 0)
                     {
-                        var pct = response1.Result;
+                        var pct = respPacote.Result;
                         this.Pacote = new PedidoModel();
                         this.Pacote.Caixa = pct.Caixa;
                         this.Pacote.Cliente = pct.Cliente;
@@ -1202,7 +1202,7 @@ namespace Coletor.MV
                 {
                     this.ItensCaixa.Clear();
 
-                    var listItensFiltroNota = Itens.GroupBy(i =>
+                    var caixas = Itens.GroupBy(i =>
                         new
                         {
                             i.Caixa
@@ -1216,7 +1216,7 @@ namespace Coletor.MV
                             QtdeExcesso = G.Sum(c => c.Excesso),
                             QtdeFalta = G.Sum(c => c.Falta)
                         }).ToList();
-                    foreach (var caixa in listItensFiltroNota)
+                    foreach (var caixa in caixas)
                     {
                         var item = this.Itens.Where(c => caixa.Codigo == c.Caixa).FirstOrDefault();
                         if (item != null)
@@ -1381,7 +1381,7 @@ namespace Coletor.MV
         public MessageResponse<bool> VerificarCaixa()
         {
             var response = new MessageResponse<bool>();
-            int PorcExecesso = AppSettingsExtensions.GetPorcExcesso();
+            int PorcExcesso = AppSettingsExtensions.GetPorcExcesso();
             int qtFalta = ItensCaixaSelected.Sum(c => c.Falta);
             int qtExcesso = ItensCaixaSelected.Sum(c => c.Excesso);
             int qtCaixa = ItensCaixaSelected.Sum(c => c.Qtde);
@@ -1389,14 +1389,14 @@ namespace Coletor.MV
             // truncating. Example: 3 excess over 40 expected gives 300 / 40 = 7. With no expected
             // quantity the ratio is forced to 100, so a box holding only items outside the invoice
             // goes to recheck unless the configured limit is at least 100.
-            int PorcaixaItem = qtCaixa > 0 ? (qtExcesso * 100) / qtCaixa : 100;
+            int PorcExcessoCaixa = qtCaixa > 0 ? (qtExcesso * 100) / qtCaixa : 100;
 
             if (Status == CaixaStatusEnum.ConferirProduto)
             {
                 // A box goes to recheck only when some line differs and there is either a shortage
                 // or excess above the configured percentage. Small excess with no shortage is
                 // accepted as it stands.
-                if ((ItensCaixaSelected.Where(c => c.Qtde != c.QtdeValidado).Count() > 0) && (qtFalta > 0 || PorcaixaItem > PorcExecesso))
+                if ((ItensCaixaSelected.Where(c => c.Qtde != c.QtdeValidado).Count() > 0) && (qtFalta > 0 || PorcExcessoCaixa > PorcExcesso))
                 {
                     // The attempt number is raised before the message below is built, so the
                     // message shows the pass about to start.
@@ -1441,7 +1441,7 @@ namespace Coletor.MV
                 // Lines whose barcode is missing from the saved list drop out of the join, so a
                 // product scanned for the first time on the recheck does not by itself force
                 // another pass.
-                if (itensQtidadesDiferentes.Count() > 0 && (qtFalta > 0 || PorcaixaItem > PorcExecesso))
+                if (itensQtidadesDiferentes.Count() > 0 && (qtFalta > 0 || PorcExcessoCaixa > PorcExcesso))
                 {
                     CaixaSelected.QtdeTentativas += 1;
                     this.FlowReConfItens();
@@ -1544,7 +1544,7 @@ namespace Coletor.MV
         /// dialog lets staff free a slot and reuse it. A null result leaves the item without a
         /// slot.
         /// </summary>
-        public string getEndereco(ProdutoModel param, Window window = null)
+        public string getEndereco(ProdutoModel produto, Window window = null)
         {
             string retorno;
             // A configured limit of zero or less turns slot assignment off, and every item gets
@@ -1553,18 +1553,18 @@ namespace Coletor.MV
             {
                 retorno = "0000";
             }
-            else if (param.Endereco == null)
+            else if (produto.Endereco == null)
             {
                 if (Itens != null && Itens.Count > 0)
                 {
                     ProdutoModel item = null;
                     if (EnderecoConfig.TipoId == 1)
                     {
-                        item = ItensBipado.Where(c => c.Endereco != null && c.Codigo == param.Codigo).FirstOrDefault();
+                        item = ItensBipado.Where(c => c.Endereco != null && c.Codigo == produto.Codigo).FirstOrDefault();
                     }
                     else if (EnderecoConfig.TipoId == 2)
                     {
-                        item = ItensBipado.Where(c => c.Endereco != null && c.CodigoBarra.Trim() == param.CodigoBarra.Trim()).FirstOrDefault();
+                        item = ItensBipado.Where(c => c.Endereco != null && c.CodigoBarra.Trim() == produto.CodigoBarra.Trim()).FirstOrDefault();
                     }
                     if (item != null)
                     {
@@ -1581,31 +1581,31 @@ namespace Coletor.MV
                             retorno = Texto.CompleteNumero(endereco, 3);
                         else
                         {
-                            var vigm = new EnderecoCleanView();
-                            vigm.Topmost = true;
+                            var dialog = new EnderecoCleanView();
+                            dialog.Topmost = true;
                             if (window != null)
                             {
-                                vigm.Owner = window;
+                                dialog.Owner = window;
                             }
-                            vigm.viewModel.Itens = Itens;
-                            vigm.viewModel.Tipo = EnderecoConfig.TipoId;
-                            vigm.alterDisplayMember();
-                            vigm.ShowDialog();
+                            dialog.viewModel.Itens = Itens;
+                            dialog.viewModel.Tipo = EnderecoConfig.TipoId;
+                            dialog.alterDisplayMember();
+                            dialog.ShowDialog();
                             // The chosen product's slot is taken first, then cleared on every
                             // matching item, and handed to the product being scanned.
-                            if (vigm.viewModel.Cleaned && vigm.viewModel.ProdutoModelSelected != null)
+                            if (dialog.viewModel.Cleaned && dialog.viewModel.ProdutoModelSelected != null)
                             {
-                                retorno = vigm.viewModel.ProdutoModelSelected.Endereco;
-                                if (vigm.viewModel.Tipo == 1)
+                                retorno = dialog.viewModel.ProdutoModelSelected.Endereco;
+                                if (dialog.viewModel.Tipo == 1)
                                 {
-                                    foreach (ProdutoModel produtoModel in Itens.Where(c => c.Codigo == vigm.viewModel.ProdutoModelSelected.Codigo))
+                                    foreach (ProdutoModel produtoModel in Itens.Where(c => c.Codigo == dialog.viewModel.ProdutoModelSelected.Codigo))
                                     {
                                         produtoModel.Endereco = null;
                                     }
                                 }
                                 else
                                 {
-                                    foreach (ProdutoModel produtoModel in Itens.Where(c => c.CodigoBarra == vigm.viewModel.ProdutoModelSelected.CodigoBarra))
+                                    foreach (ProdutoModel produtoModel in Itens.Where(c => c.CodigoBarra == dialog.viewModel.ProdutoModelSelected.CodigoBarra))
                                     {
                                         produtoModel.Endereco = null;
                                     }
@@ -1625,7 +1625,7 @@ namespace Coletor.MV
             }
             else
             {
-                retorno = param.Endereco;
+                retorno = produto.Endereco;
             }
             return retorno;
         }
@@ -1644,8 +1644,8 @@ namespace Coletor.MV
             {
                 foreach (ProdutoModel i in resp.Result)
                 {
-                    var lms = Itens.Where(c => c.CodigoBarra.Trim() == i.CodigoBarra.Trim()).ToList();
-                    foreach (ProdutoModel m in lms)
+                    var itensCodigoBarra = Itens.Where(c => c.CodigoBarra.Trim() == i.CodigoBarra.Trim()).ToList();
+                    foreach (ProdutoModel m in itensCodigoBarra)
                     {
                         var multiplicador = 1;
                         if (ConfConfig.TipoEmbalagem == TipoEmbalagemEnum.BipaUm && i.QtdeEmbalagem > 0)
