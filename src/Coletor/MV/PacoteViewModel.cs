@@ -1558,11 +1558,11 @@ namespace Coletor.MV
                 if (Itens != null && Itens.Count > 0)
                 {
                     ProdutoModel item = null;
-                    if (EnderecoConfig.TipoId == 1)
+                    if (EnderecoConfig.TipoId == REFERENCIA)
                     {
                         item = ItensBipado.Where(c => c.Endereco != null && c.Codigo == produto.Codigo).FirstOrDefault();
                     }
-                    else if (EnderecoConfig.TipoId == 2)
+                    else if (EnderecoConfig.TipoId == SKU)
                     {
                         item = ItensBipado.Where(c => c.Endereco != null && c.CodigoBarra.Trim() == produto.CodigoBarra.Trim()).FirstOrDefault();
                     }
@@ -1596,7 +1596,7 @@ namespace Coletor.MV
                             if (dialog.viewModel.Cleaned && dialog.viewModel.ProdutoModelSelected != null)
                             {
                                 retorno = dialog.viewModel.ProdutoModelSelected.Endereco;
-                                if (dialog.viewModel.Tipo == 1)
+                                if (dialog.viewModel.Tipo == REFERENCIA)
                                 {
                                     foreach (ProdutoModel produtoModel in Itens.Where(c => c.Codigo == dialog.viewModel.ProdutoModelSelected.Codigo))
                                     {
